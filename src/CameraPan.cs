@@ -1,0 +1,67 @@
+using System;
+
+[Serializable]
+public class CameraPan : UnityEngine.MonoBehaviour
+{
+    public bool pan;
+
+    public bool windy;
+    
+    public CameraPan()
+    {
+        pan = true;
+    }
+    
+    public virtual void Start()
+    {
+    }
+    
+    public virtual void Update()
+    {
+        // Lerp from the current position toward a point 4 (or 3) units to the right, with t =
+        // deltaTime, moves a fixed deltaTime × offset each frame. That is about 4 units/s when
+        // windy and 3 otherwise. At 60 fps one frame is about 0.067 or 0.05 units. It holds while
+        // deltaTime stays at or below 1.
+        if (pan)
+            if (windy)
+                ((UnityEngine.Component)(this)).transform.position = UnityEngine.Vector3.Lerp(
+                    ((UnityEngine.Component)(this)).transform.position,
+                    new UnityEngine.Vector3(((UnityEngine.Component)(this)).transform.position.x + 4,
+                        ((UnityEngine.Component)(this)).transform.position.y,
+                        ((UnityEngine.Component)(this)).transform.position.z),
+                    UnityEngine.Time.deltaTime * 1f);
+            else
+                ((UnityEngine.Component)(this)).transform.position = UnityEngine.Vector3.Lerp(
+                    ((UnityEngine.Component)(this)).transform.position,
+                    new UnityEngine.Vector3(((UnityEngine.Component)(this)).transform.position.x + 3,
+                        ((UnityEngine.Component)(this)).transform.position.y,
+                        ((UnityEngine.Component)(this)).transform.position.z),
+                    UnityEngine.Time.deltaTime * 1f);
+    }
+    
+    public virtual void StopPanning()
+    {
+        // Callers toggle pan and wind through these methods, and Update applies them on the next
+        // frame.
+        pan = false;
+    }
+    
+    public virtual void StartPanning()
+    {
+        pan = true;
+    }
+    
+    public virtual void StartWind()
+    {
+        windy = true;
+    }
+    
+    public virtual void StopWind()
+    {
+        windy = false;
+    }
+    
+    public virtual void Main()
+    {
+    }
+}
