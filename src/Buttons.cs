@@ -149,7 +149,7 @@ public class Buttons : UnityEngine.MonoBehaviour
     
     public virtual void BuyContinues()
     {
-        string item = "continue";
+        string item = "falloutbird.continue";
         IAP.purchaseConsumableProduct(item, delegate(bool success)
         {
             bool canContinueEvent = true;
@@ -190,8 +190,8 @@ public class Buttons : UnityEngine.MonoBehaviour
         string productId = string.Empty;
         if (action == "removeads")
         {
-            productId = "removeads";
-            GoogleIAB.consumeProduct("removeads");
+            productId = "falloutbird.removeads";
+            GoogleIAB.consumeProduct("falloutbird.removeads");
             IAP.purchaseNonconsumableProduct(productId, delegate(bool success)
             {
                 bool adsEvent = true;
@@ -367,7 +367,7 @@ public class Buttons : UnityEngine.MonoBehaviour
             }
             else
             {
-                PlayGameServices.showLeaderboard("LEADERBOARD_ID",
+                PlayGameServices.showLeaderboard("YOUR_LEADERBOARD_ID",
                     GPGLeaderboardTimeScope.AllTime);
             }
 

@@ -46,6 +46,20 @@ public class CameraPan : UnityEngine.MonoBehaviour
         pan = false;
     }
     
+    public virtual System.Collections.IEnumerator Shake()
+    {
+        // A few frames of small random offsets, then back where the camera was.
+        UnityEngine.Vector3 origin = ((UnityEngine.Component)(this)).transform.position;
+        for (int i = 0; i < 10; i++)
+        {
+            ((UnityEngine.Component)(this)).transform.position = origin + new UnityEngine.Vector3(
+                UnityEngine.Random.Range(-0.1f, 0.1f), UnityEngine.Random.Range(-0.1f, 0.1f), 0);
+            yield return null;
+        }
+
+        ((UnityEngine.Component)(this)).transform.position = origin;
+    }
+    
     public virtual void StartPanning()
     {
         pan = true;

@@ -191,8 +191,8 @@ public class Gameplay : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// The Rigidbody2D is added only here, so the player does not fall before the game starts. Flap
-	/// ignores input until the body exists.
+	/// The Rigidbody2D is added only here, so the player does not fall before the game starts. The
+	/// first tap, while the body does not exist yet, starts the game.
 	/// </summary>
 	public virtual void StartGame()
 	{
@@ -221,7 +221,11 @@ public class Gameplay : MonoBehaviour
 	
 	public virtual IEnumerator Passed()
 	{
+		score++;
+		ScoreText.text = score.ToString();
+		SoundManager.SendMessage("PlayCheckpoint");
 		yield return new WaitForSeconds(0.5f);
+		StartCoroutine(SpawnPipe());
 	}
 	
 	// Listen to all the events of the InterstitialAd
@@ -378,7 +382,11 @@ public class Gameplay : MonoBehaviour
 	/// </summary>
 	public virtual void Flap () {
 		if (hasDied == true)
+		{
+			if (!Player.GetComponent(typeof(Rigidbody2D)))
+				StartGame();
 			return;
+		}
 		if ((Rigidbody2D)Player.GetComponent(typeof(Rigidbody2D)))
 		{
 			Rigidbody2D b2d = (Rigidbody2D)Player.GetComponent(typeof(Rigidbody2D));

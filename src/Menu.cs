@@ -7,8 +7,8 @@ public class Menu : MonoBehaviour
 {
 	private int startupTime;
 	private int secondsSinceLastStart;
-	GameObject GoogleSignInButton;
-	GameObject GoogleSignOutButton;
+	public GameObject GoogleSignInButton;
+	public GameObject GoogleSignOutButton;
 	public string AppVersion;
 	public Menu()
 	{

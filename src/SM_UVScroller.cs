@@ -27,4 +27,11 @@ public class SM_UVScroller : UnityEngine.MonoBehaviour
         // targetMaterialSlot must index an existing material on the renderer.
         renderer.materials[targetMaterialSlot].SetTextureOffset("_MainTex", new UnityEngine.Vector2(timeWentX, timeWentY));
     }
+
+    public virtual void PauseScroll()
+    {
+        // Stops the offsets where they are.
+        speedX = 0;
+        speedY = 0;
+    }
 }

@@ -49,9 +49,9 @@ namespace UnityEngine
             Scenes[index].build();
             building = false;
             level = index;
+            Print($"scene {Scenes[index].name} loaded");
             foreach (var o in objects.Skip(before).ToArray())
                 if (o.transform.parent == null && o.activeSelf) Enable(o);
-            Print($"scene {Scenes[index].name} loaded");
         }
 
         /// <summary>Keeps a scene's prefab out of the scene: Find never returns it and it never runs.</summary>
@@ -116,8 +116,10 @@ namespace UnityEngine
             }
         }
 
-        public static void SavePrefs(string path) =>
-            File.WriteAllLines(path, PlayerPrefs.values.Select(p => $"{(p.Value is int ? "i" : "s")} {p.Key} {p.Value}"));
+        /// <summary>A line a pref: its kind (i or s), key and value, as the file holds them.</summary>
+        public static IEnumerable<string> Prefs => PlayerPrefs.values.Select(p => $"{(p.Value is int ? "i" : "s")} {p.Key} {p.Value}");
+
+        public static void SavePrefs(string path) => File.WriteAllLines(path, Prefs);
 
         /// <summary>Empties the engine and the services between tests.</summary>
         public static void Reset()

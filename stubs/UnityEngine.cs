@@ -346,7 +346,7 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>isPlaying holds until the clip's length has passed; a source with a clip plays when its object starts.</summary>
+    /// <summary>isPlaying holds until the clip's length has passed; a source given a clip plays when its object starts.</summary>
     public class AudioSource : Component
     {
         public AudioClip clip;
@@ -372,7 +372,7 @@ namespace UnityEngine
 
         public void PlayOneShot(AudioClip oneShot) => Engine.Print("sound " + oneShot.name);
 
-        void Start()
+        void Awake()
         {
             if (clip) Play();
         }
