@@ -1,3 +1,4 @@
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -32,6 +33,25 @@ public class MenuTests : GameTest
         Assert.Equal(15, Pref("continues"));
         Assert.DoesNotContain("Welcome back!", Open("Menu"));
         Assert.Equal(15, Pref("continues"));
+    }
+
+    [Fact]
+    public void ThePrefsFileCarriesHighscoreAndContinuesToTheNextRun()
+    {
+        StartRun();
+        Pass(2);
+        Run("hit Pipe", "wait 1", "click continue", "wait 0.2");
+        var character = PlayerPrefs.GetString("Character", "");
+        var file = Path.GetTempFileName();
+        Engine.SavePrefs(file);
+        Engine.Reset();
+        Scenes.Register();
+        Engine.LoadPrefs(file);
+        File.Delete(file);
+        Assert.Equal(9 + 5, Pref("continues")); // one spent, then the day's free ones on the reload
+        Assert.Equal(character, PlayerPrefs.GetString("LastCharacter", ""));
+        StartRun();
+        Assert.Contains("HighInt: 2", Run("hit Pipe", "wait 1"));
     }
 
     [Fact]
