@@ -145,19 +145,24 @@ public class StormTests : GameTest
         Run("shield", "wait 0.25");
         Near(2 - 6 * 0.25f, Obj("shieldEffect").renderer.material.GetFloat("_AllPower"));
 
-        foreach (var name in new[] { "StormFx", "FogFx" }.Where(e => Obj(e).activeInHierarchy))
-        {
-            var random = Script<SM_animRandomizer>(name);
-            Assert.Contains(random.actualAnim, random.animList);
-            Assert.InRange(Script<Animation>(name)[random.actualAnim.name].speed, 0.7f, 1.5f);
-        }
-        foreach (var name in new[] { "SnowFx", "WindFx" }.Where(e => Obj(e).activeInHierarchy))
-            Assert.InRange(Script<Animation>(name)[name + "Loop"].speed, 0.7f, 1.5f);
-
         var hazard = Object.Instantiate(gameplay.Bass, new Vector3(5, 0, 0), Quaternion.identity);
         Run("wait 20");
         Assert.True(hazard);
         Run("wait 0.02");
         Assert.False(hazard);
+
+        var randomized = new System.Collections.Generic.HashSet<string>();
+        for (var cycle = 0; cycle < 12; cycle++, Run("wait 18"))
+            foreach (var kind in Kinds.Where(k => Obj(k.effect).activeInHierarchy))
+            {
+                var random = Script<SM_animRandomizer>(kind.effect);
+                var clip = random ? random.actualAnim : Script<Animation>(kind.effect).clip;
+                if (random) Assert.Contains(clip, random.animList);
+                var speed = Script<Animation>(kind.effect)[clip.name].speed;
+                Assert.InRange(speed, 0.7f, 1.5f);
+                Assert.NotEqual(1, speed);
+                randomized.Add(random ? "clip" : "speed");
+            }
+        Assert.Equal(2, randomized.Count);
     }
 }
