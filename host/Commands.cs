@@ -1,5 +1,4 @@
 // The player's typed input, one command a line: each runs frames of the engine.
-using System;
 using System.Globalization;
 using System.Linq;
 using UnityEngine;

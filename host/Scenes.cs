@@ -1,6 +1,5 @@
 // The game's scenes as the engine would load them: each builds its objects from the game's own
 // classes with their inspector values. Register adds them in build order.
-using System;
 using UnityEngine;
 
 public static class Scenes

@@ -179,7 +179,6 @@ namespace UnityEngine
                 o.destroyed = true;
                 o.components.ForEach(c => c.destroyed = true);
                 objects.Remove(o);
-                routines.RemoveAll(r => r.owner.gameObject == o);
             }
             go.transform.parent = null;
         }

@@ -49,7 +49,7 @@ public class RunTests : GameTest
         Assert.DoesNotContain("achievement unlocked 14", death);
         Assert.DoesNotContain("has no receiver", death);
         Assert.Equal(5, Pref("highscore"));
-        Assert.Equal(Vector3Of(0, 0, 0), Obj("GameOver").transform.position.ToString());
+        Assert.Equal(new Vector3(0, 0, 0).ToString(), Obj("GameOver").transform.position.ToString());
         Assert.False(Script<CameraPan>("Main Camera").pan);
         Assert.Equal("", Run("hit Pipe", "hit Bounds", "wait 1"));
         Assert.Equal(1, Pref("deathsSinceInterstitial"));
@@ -192,6 +192,4 @@ public class RunTests : GameTest
         Open("Gameplay");
         Assert.Contains("achievement unlocked 27", Run("hit Pipe", "wait 1"));
     }
-
-    static string Vector3Of(float x, float y, float z) => new Vector3(x, y, z).ToString();
 }
