@@ -110,15 +110,15 @@ public class Gameplay : MonoBehaviour
 		{
 			Instantiate(Bass,newPosition,Quaternion.identity);
 		}
-		if (PlayerPrefs.GetString("Character", "Patrick") == "Patrick")
+		if (PlayerPrefs.GetString("Character", "Pete") == "Patrick")
 		{
 			Instantiate(Mic,newPosition,Quaternion.identity);
 		}
-		if (PlayerPrefs.GetString("Character", "Andy") == "Andy")
+		if (PlayerPrefs.GetString("Character", "Pete") == "Andy")
 		{
 			Instantiate(Cymbal,newPosition,Quaternion.identity);
 		}
-		if (PlayerPrefs.GetString("Character", "Joe") == "Joe")
+		if (PlayerPrefs.GetString("Character", "Pete") == "Joe")
 		{
 			Instantiate(Guitar,newPosition,Quaternion.identity);
 		}
@@ -155,15 +155,15 @@ public class Gameplay : MonoBehaviour
 		{
 			Instantiate(Bass,newPosition,Quaternion.identity);
 		}
-		if (PlayerPrefs.GetString("Character", "Patrick") == "Patrick")
+		if (PlayerPrefs.GetString("Character", "Pete") == "Patrick")
 		{
 			Instantiate(Mic,newPosition,Quaternion.identity);
 		}
-		if (PlayerPrefs.GetString("Character", "Andy") == "Andy")
+		if (PlayerPrefs.GetString("Character", "Pete") == "Andy")
 		{
 			Instantiate(Cymbal,newPosition,Quaternion.identity);
 		}
-		if (PlayerPrefs.GetString("Character", "Joe") == "Joe")
+		if (PlayerPrefs.GetString("Character", "Pete") == "Joe")
 		{
 			Instantiate(Guitar,newPosition,Quaternion.identity);
 		}

@@ -99,6 +99,11 @@ public class Menu : MonoBehaviour
 		GPGManager.userSignedOutEvent -= userSignedOutEvent;
 	}
 	
+	public virtual void OnDestroy()
+	{
+		GoogleCloudMessagingManager.registrationSucceededEvent -= gcmRegistrationSucceeded;
+	}
+	
 	// This is fired if you are authed or if there is not in app browser or if the user just passed through the in app user consent screen
 	public virtual void authenticationSucceededEvent(object param)
 	{

@@ -58,7 +58,11 @@ public class MusicManager : MonoBehaviour
 			}
 		}
 		else
+		{
+			// Destroy waits for the frame's end, so the copy's Update is stopped now.
+			enabled = false;
 			Destroy (transform.gameObject);
+		}
 		
 		// Runs even on copies that are being destroyed. "audio" 0 means muted, and otherwise the
 		// volume is 0.4.

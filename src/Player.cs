@@ -78,39 +78,38 @@ public class Player : UnityEngine.MonoBehaviour
     }
 
     /// <summary>
-    /// Character is always set by Awake and its defaults are non-empty, so each test turns on the
-    /// kill count alone. Thresholds are 25 and 50. At 50 the 25-kill id is sent again with the
-    /// higher one, e.g. 50 Pete kills sends 20 twice and 21 once.
+    /// Only the character in play counts, at 25 and 50 of its kills. At 50 the 25-kill id is sent
+    /// again with the higher one, e.g. 50 Pete kills sends 20 twice and 21 once.
     /// </summary>
     public virtual void DiedAchievements()
     {
-        if (!string.IsNullOrEmpty(UnityEngine.PlayerPrefs.GetString("Character", "Pete")) && UnityEngine.PlayerPrefs.GetInt("KilledPete", 0) >= 25)
+        if (UnityEngine.PlayerPrefs.GetString("Character", "Pete") == "Pete" && UnityEngine.PlayerPrefs.GetInt("KilledPete", 0) >= 25)
             Achievements.SendMessage("CountAchievement", 20);
-        if (!string.IsNullOrEmpty(UnityEngine.PlayerPrefs.GetString("Character", "Pete")) && UnityEngine.PlayerPrefs.GetInt("KilledPete", 0) >= 50)
+        if (UnityEngine.PlayerPrefs.GetString("Character", "Pete") == "Pete" && UnityEngine.PlayerPrefs.GetInt("KilledPete", 0) >= 50)
         {
             Achievements.SendMessage("CountAchievement", 20);
             Achievements.SendMessage("CountAchievement", 21);
         }
 
-        if (!string.IsNullOrEmpty(UnityEngine.PlayerPrefs.GetString("Character", "Patrick")) && UnityEngine.PlayerPrefs.GetInt("KilledPatrick", 0) >= 25)
+        if (UnityEngine.PlayerPrefs.GetString("Character", "Pete") == "Patrick" && UnityEngine.PlayerPrefs.GetInt("KilledPatrick", 0) >= 25)
             Achievements.SendMessage("CountAchievement", 22);
-        if (!string.IsNullOrEmpty(UnityEngine.PlayerPrefs.GetString("Character", "Patrick")) && UnityEngine.PlayerPrefs.GetInt("KilledPatrick", 0) >= 50)
+        if (UnityEngine.PlayerPrefs.GetString("Character", "Pete") == "Patrick" && UnityEngine.PlayerPrefs.GetInt("KilledPatrick", 0) >= 50)
         {
             Achievements.SendMessage("CountAchievement", 22);
             Achievements.SendMessage("CountAchievement", 23);
         }
 
-        if (!string.IsNullOrEmpty(UnityEngine.PlayerPrefs.GetString("Character", "Andy")) && UnityEngine.PlayerPrefs.GetInt("KilledAndy", 0) >= 25)
+        if (UnityEngine.PlayerPrefs.GetString("Character", "Pete") == "Andy" && UnityEngine.PlayerPrefs.GetInt("KilledAndy", 0) >= 25)
             Achievements.SendMessage("CountAchievement", 24);
-        if (!string.IsNullOrEmpty(UnityEngine.PlayerPrefs.GetString("Character", "Andy")) && UnityEngine.PlayerPrefs.GetInt("KilledAndy", 0) >= 50)
+        if (UnityEngine.PlayerPrefs.GetString("Character", "Pete") == "Andy" && UnityEngine.PlayerPrefs.GetInt("KilledAndy", 0) >= 50)
         {
             Achievements.SendMessage("CountAchievement", 24);
             Achievements.SendMessage("CountAchievement", 25);
         }
 
-        if (!string.IsNullOrEmpty(UnityEngine.PlayerPrefs.GetString("Character", "Joe")) && UnityEngine.PlayerPrefs.GetInt("KilledJoe", 0) >= 25)
+        if (UnityEngine.PlayerPrefs.GetString("Character", "Pete") == "Joe" && UnityEngine.PlayerPrefs.GetInt("KilledJoe", 0) >= 25)
             Achievements.SendMessage("CountAchievement", 26);
-        if (!string.IsNullOrEmpty(UnityEngine.PlayerPrefs.GetString("Character", "Joe")) && UnityEngine.PlayerPrefs.GetInt("KilledJoe", 0) >= 50)
+        if (UnityEngine.PlayerPrefs.GetString("Character", "Pete") == "Joe" && UnityEngine.PlayerPrefs.GetInt("KilledJoe", 0) >= 50)
         {
             Achievements.SendMessage("CountAchievement", 26);
             Achievements.SendMessage("CountAchievement", 27);

@@ -161,7 +161,8 @@ public class StormManager : UnityEngine.MonoBehaviour
             // Lightning runs only while currentWeather is "Storm", so it is set before Flash
             // starts.
             currentWeather = "Storm";
-            StartCoroutine_Auto(Flash());
+            StopCoroutine("Flash");
+            StartCoroutine("Flash");
             mainCam.SendMessage("StopWind");
             Gameplay.SendMessage("changeStormType", "rain");
         }
@@ -233,7 +234,7 @@ public class StormManager : UnityEngine.MonoBehaviour
 
     /// <summary>
     /// currentWeather is read only at the start of each run, so a flash already waiting still plays
-    /// after the storm ends; the chain stops at the next run.
+    /// after the storm ends; the chain stops at the next run, or when the next rain starts its own.
     /// </summary>
     public virtual System.Collections.IEnumerator Flash()
     {
@@ -255,7 +256,7 @@ public class StormManager : UnityEngine.MonoBehaviour
 
     public virtual void FlashAgain()
     {
-        StartCoroutine_Auto(Flash());
+        StartCoroutine("Flash");
     }
 
     public virtual void Update()

@@ -19,6 +19,7 @@ namespace UnityEngine
             public IEnumerator body;
             public float wake;
             public int frame;
+            public string name;
         }
 
         /// <summary>Where printed lines go.</summary>
@@ -72,7 +73,7 @@ namespace UnityEngine
                 }
             events?.Invoke();
             foreach (var c in Live())
-                if (c.started && c.gameObject.doomed > Time.time) Call(c, "Update");
+                if (c.started && c.gameObject.doomed > Time.time && !(c is MonoBehaviour { enabled: false })) Call(c, "Update");
             foreach (var r in routines.ToArray())
                 if (routines.Contains(r) && frame > r.frame && Time.time + 1e-4f >= r.wake) Step(r);
             foreach (var o in objects.ToArray())
@@ -177,7 +178,11 @@ namespace UnityEngine
             foreach (var o in Tree(go, true))
             {
                 o.destroyed = true;
-                o.components.ForEach(c => c.destroyed = true);
+                o.components.ForEach(c =>
+                {
+                    if (c.awoken) Call(c, "OnDestroy");
+                    c.destroyed = true;
+                });
                 objects.Remove(o);
             }
             go.transform.parent = null;

@@ -109,6 +109,17 @@ namespace UnityEngine
         }
 
         public Coroutine StartCoroutine_Auto(IEnumerator routine) => StartCoroutine(routine);
+
+        public bool enabled = true;
+
+        public Coroutine StartCoroutine(string methodName)
+        {
+            var body = (IEnumerator)GetType().GetMethod(methodName).Invoke(this, null);
+            Engine.Step(new Engine.Routine { owner = this, body = body, name = methodName });
+            return new Coroutine();
+        }
+
+        public void StopCoroutine(string methodName) => Engine.routines.RemoveAll(r => r.owner == this && r.name == methodName);
     }
 
     public class Coroutine
