@@ -102,20 +102,19 @@ namespace UnityEngine
 
     public class MonoBehaviour : Component
     {
-        public Coroutine StartCoroutine(IEnumerator routine)
-        {
-            Engine.Step(new Engine.Routine { owner = this, body = routine });
-            return new Coroutine();
-        }
+        public bool enabled = true;
+
+        public Coroutine StartCoroutine(IEnumerator routine) => StartCoroutine(routine, null);
 
         public Coroutine StartCoroutine_Auto(IEnumerator routine) => StartCoroutine(routine);
 
-        public bool enabled = true;
+        /// <summary>Only a routine started by name can be stopped by name, as in Unity.</summary>
+        public Coroutine StartCoroutine(string methodName) =>
+            StartCoroutine((IEnumerator)GetType().GetMethod(methodName).Invoke(this, null), methodName);
 
-        public Coroutine StartCoroutine(string methodName)
+        Coroutine StartCoroutine(IEnumerator routine, string name)
         {
-            var body = (IEnumerator)GetType().GetMethod(methodName).Invoke(this, null);
-            Engine.Step(new Engine.Routine { owner = this, body = body, name = methodName });
+            Engine.Step(new Engine.Routine { owner = this, body = routine, name = name });
             return new Coroutine();
         }
 
