@@ -1,5 +1,4 @@
 using System;
-using Boo.Lang.Runtime;
 
 /// <summary>
 /// Each instance is one button. Its behaviour is picked only by matching the string "action" in
@@ -128,7 +127,7 @@ public class Buttons : UnityEngine.MonoBehaviour
 
     public virtual void authenticationSucceededEvent(object param)
     {
-        UnityEngine.Debug.Log(RuntimeServices.op_Addition("authenticationSucceededEvent: ", param));
+        UnityEngine.Debug.Log("authenticationSucceededEvent: " + param);
         // The flag is stored as the strings "true" and "false", not as a bool. It lasts across
         // sessions and decides the googleplay click.
         UnityEngine.PlayerPrefs.SetString("GoogleGamesAuthenticated", "true");
@@ -136,7 +135,7 @@ public class Buttons : UnityEngine.MonoBehaviour
     
     public virtual void authenticationFailedEvent(object error)
     {
-        UnityEngine.Debug.Log(RuntimeServices.op_Addition("authenticationFailedEvent: ", error));
+        UnityEngine.Debug.Log("authenticationFailedEvent: " + error);
         EtceteraAndroid.showAlert("Error", "Google Play Games is out of date", "OK");
         UnityEngine.PlayerPrefs.SetString("GoogleGamesAuthenticated", "false");
     }
@@ -153,7 +152,7 @@ public class Buttons : UnityEngine.MonoBehaviour
         IAP.purchaseConsumableProduct(item, delegate(bool success)
         {
             bool canContinueEvent = true;
-            UnityEngine.Debug.Log(RuntimeServices.op_Addition("purchase success: ", success));
+            UnityEngine.Debug.Log("purchase success: " + success);
             if (success == canContinueEvent)
             {
                 // A successful purchase sets the count to 10 rather than adding 10. A player who
@@ -195,7 +194,7 @@ public class Buttons : UnityEngine.MonoBehaviour
             IAP.purchaseNonconsumableProduct(productId, delegate(bool success)
             {
                 bool adsEvent = true;
-                UnityEngine.Debug.Log(RuntimeServices.op_Addition("purchase success: ", success));
+                UnityEngine.Debug.Log("purchase success: " + success);
                 if (success == adsEvent)
                 {
                     UnityEngine.PlayerPrefs.SetInt("RemovedAds", 1);
@@ -324,8 +323,7 @@ public class Buttons : UnityEngine.MonoBehaviour
         {
             IAP.restoreCompletedTransactions(delegate(string cd)
             {
-                UnityEngine.Debug.Log(RuntimeServices.op_Addition("restored purchased product: ",
-                    cd));
+                UnityEngine.Debug.Log("restored purchased product: " + cd);
                 if (cd == "falloutbird.removeads")
                 {
                     UnityEngine.PlayerPrefs.SetInt("RemovedAds", 1);

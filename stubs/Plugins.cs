@@ -1,7 +1,7 @@
 // Stand-ins for the phone's services: the Prime31 plug-ins (billing, alerts, AdMob, Play Games,
-// cloud messaging), FlurryAndroid, PlayHavenManager, the FBManager share component and Boo's
-// RuntimeServices. Called members only; what the player would see is printed. Billing answers
-// unpaid unless a test's own call makes it pay.
+// cloud messaging), FlurryAndroid, PlayHavenManager and the FBManager share component. Called
+// members only; what the player would see is printed. Billing answers unpaid unless a test's own
+// call makes it pay.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,14 +13,6 @@ namespace Prime31
     public class IAPProduct
     {
         public string productId;
-    }
-}
-
-namespace Boo.Lang.Runtime
-{
-    public static class RuntimeServices
-    {
-        public static string op_Addition(string lhs, object rhs) => lhs + rhs;
     }
 }
 
