@@ -42,7 +42,7 @@ public class StormManager : UnityEngine.MonoBehaviour
         Gameplay = UnityEngine.GameObject.Find("Gameplay");
         // Each GenerateWeather run starts the next through GenerateMoreWeather, so this one call
         // keeps the cycle going.
-        StartCoroutine_Auto(GenerateWeather());
+        StartCoroutine(GenerateWeather());
     }
 
     /// <summary>
@@ -229,7 +229,7 @@ public class StormManager : UnityEngine.MonoBehaviour
 
     public virtual void GenerateMoreWeather()
     {
-        StartCoroutine_Auto(GenerateWeather());
+        StartCoroutine(GenerateWeather());
     }
 
     /// <summary>

@@ -106,8 +106,6 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine) => StartCoroutine(routine, null);
 
-        public Coroutine StartCoroutine_Auto(IEnumerator routine) => StartCoroutine(routine);
-
         /// <summary>Only a routine started by name can be stopped by name, as in Unity.</summary>
         public Coroutine StartCoroutine(string methodName) =>
             StartCoroutine((IEnumerator)GetType().GetMethod(methodName).Invoke(this, null), methodName);
