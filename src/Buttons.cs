@@ -24,17 +24,17 @@ public class Buttons : UnityEngine.MonoBehaviour
         // never reached from a live button.
         if (action == "gamecenter")
         {
-            UnityEngine.Object.Destroy(((UnityEngine.Component)(this)).gameObject);
+            UnityEngine.Object.Destroy(gameObject);
         }
 
         if (action == "restore")
         {
-            UnityEngine.Object.Destroy(((UnityEngine.Component)(this)).gameObject);
+            UnityEngine.Object.Destroy(gameObject);
         }
 
         if (action == "moregames")
         {
-            UnityEngine.Object.Destroy(((UnityEngine.Component)(this)).gameObject);
+            UnityEngine.Object.Destroy(gameObject);
         }
 
         if (action == "AudioToggle")
@@ -42,13 +42,11 @@ public class Buttons : UnityEngine.MonoBehaviour
             // A missing "audio" key reads as 1, so music counts as on until it is first toggled.
             if (UnityEngine.PlayerPrefs.GetInt("audio", 1) == 0)
             {
-                ((UI2DSprite) ((UnityEngine.Component)(this)).GetComponent(typeof(UI2DSprite)))
-                    .sprite2D = AudioOff;
+                ((UI2DSprite)GetComponent(typeof(UI2DSprite))).sprite2D = AudioOff;
             }
             else
             {
-                ((UI2DSprite) ((UnityEngine.Component)(this)).GetComponent(typeof(UI2DSprite)))
-                    .sprite2D = AudioOn;
+                ((UI2DSprite)GetComponent(typeof(UI2DSprite))).sprite2D = AudioOn;
             }
         }
 
@@ -56,13 +54,11 @@ public class Buttons : UnityEngine.MonoBehaviour
         {
             if (UnityEngine.PlayerPrefs.GetInt("sfx", 1) == 0)
             {
-                ((UI2DSprite) ((UnityEngine.Component)(this)).GetComponent(typeof(UI2DSprite)))
-                    .sprite2D = AudioOff;
+                ((UI2DSprite)GetComponent(typeof(UI2DSprite))).sprite2D = AudioOff;
             }
             else
             {
-                ((UI2DSprite) ((UnityEngine.Component)(this)).GetComponent(typeof(UI2DSprite)))
-                    .sprite2D = AudioOn;
+                ((UI2DSprite)GetComponent(typeof(UI2DSprite))).sprite2D = AudioOn;
             }
         }
 
@@ -70,7 +66,7 @@ public class Buttons : UnityEngine.MonoBehaviour
         // purchase or by a restore.
         if (action == "removeads" && UnityEngine.PlayerPrefs.GetInt("RemovedAds", 0) == 1)
         {
-            UnityEngine.Object.Destroy(((UnityEngine.Component)(this)).gameObject);
+            UnityEngine.Object.Destroy(gameObject);
         }
 
         // A missing "continues" key reads as 10, so a fresh install shows 10 on the badge.
@@ -105,9 +101,7 @@ public class Buttons : UnityEngine.MonoBehaviour
         {
             GPGManager.authenticationSucceededEvent += this.authenticationSucceededEvent;
             GPGManager.authenticationFailedEvent += this.authenticationFailedEvent;
-            GPGManager.userSignedOutEvent += new System.Action(
-                this.userSignedOutEvent
-            );
+            GPGManager.userSignedOutEvent += this.userSignedOutEvent;
         }
     }
     
@@ -117,11 +111,7 @@ public class Buttons : UnityEngine.MonoBehaviour
         {
             GPGManager.authenticationSucceededEvent -= this.authenticationSucceededEvent;
             GPGManager.authenticationFailedEvent -= this.authenticationFailedEvent;
-            // Removing a freshly built delegate works because delegates compare equal by target
-            // and method.
-            GPGManager.userSignedOutEvent -= new System.Action(
-                this.userSignedOutEvent
-            );
+            GPGManager.userSignedOutEvent -= this.userSignedOutEvent;
         }
     }
 
@@ -177,13 +167,13 @@ public class Buttons : UnityEngine.MonoBehaviour
         // from wherever it is then. Overlapping clicks still end at the start height.
         if (action != "AudioToggle")
         {
-            UnityEngine.Vector3 pressed = ((UnityEngine.Component)(this)).transform.position;
-            pressed.y = ((UnityEngine.Component)(this)).transform.position.y - 0.05f;
-            ((UnityEngine.Component)(this)).transform.position = pressed;
+            UnityEngine.Vector3 pressed = transform.position;
+            pressed.y = transform.position.y - 0.05f;
+            transform.position = pressed;
             yield return new UnityEngine.WaitForSeconds(0.1f);
-            UnityEngine.Vector3 released = ((UnityEngine.Component)(this)).transform.position;
-            released.y = ((UnityEngine.Component)(this)).transform.position.y + 0.05f;
-            ((UnityEngine.Component)(this)).transform.position = released;
+            UnityEngine.Vector3 released = transform.position;
+            released.y = transform.position.y + 0.05f;
+            transform.position = released;
         }
 
         string productId = string.Empty;
@@ -204,7 +194,7 @@ public class Buttons : UnityEngine.MonoBehaviour
                         "Purchase successful",
                         "Ok"
                     );
-                    UnityEngine.Object.Destroy(((UnityEngine.Component)(this)).gameObject);
+                    UnityEngine.Object.Destroy(gameObject);
                 }
                 else
                 {
@@ -281,15 +271,13 @@ public class Buttons : UnityEngine.MonoBehaviour
             {
                 UnityEngine.GameObject.Find("SoundManager").SendMessage("unmute");
                 UnityEngine.PlayerPrefs.SetInt("sfx", 1);
-                ((UI2DSprite) ((UnityEngine.Component)(this)).GetComponent(typeof(UI2DSprite)))
-                    .sprite2D = AudioOn;
+                ((UI2DSprite)GetComponent(typeof(UI2DSprite))).sprite2D = AudioOn;
             }
             else
             {
                 UnityEngine.GameObject.Find("SoundManager").SendMessage("mute");
                 UnityEngine.PlayerPrefs.SetInt("sfx", 0);
-                ((UI2DSprite) ((UnityEngine.Component)(this)).GetComponent(typeof(UI2DSprite)))
-                    .sprite2D = AudioOff;
+                ((UI2DSprite)GetComponent(typeof(UI2DSprite))).sprite2D = AudioOff;
             }
         }
 
@@ -301,15 +289,13 @@ public class Buttons : UnityEngine.MonoBehaviour
             {
                 UnityEngine.GameObject.Find("MusicManagerActive").SendMessage("unmute");
                 UnityEngine.PlayerPrefs.SetInt("audio", 1);
-                ((UI2DSprite) ((UnityEngine.Component)(this)).GetComponent(typeof(UI2DSprite)))
-                    .sprite2D = AudioOn;
+                ((UI2DSprite)GetComponent(typeof(UI2DSprite))).sprite2D = AudioOn;
             }
             else
             {
                 UnityEngine.GameObject.Find("MusicManagerActive").SendMessage("mute");
                 UnityEngine.PlayerPrefs.SetInt("audio", 0);
-                ((UI2DSprite) ((UnityEngine.Component)(this)).GetComponent(typeof(UI2DSprite)))
-                    .sprite2D = AudioOff;
+                ((UI2DSprite)GetComponent(typeof(UI2DSprite))).sprite2D = AudioOff;
             }
         }
 
@@ -339,8 +325,7 @@ public class Buttons : UnityEngine.MonoBehaviour
 
         if (action == "share")
         {
-            UnityEngine.GameObject.Find("Achievements").SendMessage("CountAchievement", ((object)
-                (int) 28));
+            UnityEngine.GameObject.Find("Achievements").SendMessage("CountAchievement", 28);
             UnityEngine.Debug.Log("Pressed share button");
             UnityEngine.GameObject.Find("FBManager")
                 .BroadcastMessage("shareButton");

@@ -24,18 +24,18 @@ public class CameraPan : UnityEngine.MonoBehaviour
         // deltaTime stays at or below 1.
         if (pan)
             if (windy)
-                ((UnityEngine.Component)(this)).transform.position = UnityEngine.Vector3.Lerp(
-                    ((UnityEngine.Component)(this)).transform.position,
-                    new UnityEngine.Vector3(((UnityEngine.Component)(this)).transform.position.x + 4,
-                        ((UnityEngine.Component)(this)).transform.position.y,
-                        ((UnityEngine.Component)(this)).transform.position.z),
+                transform.position = UnityEngine.Vector3.Lerp(
+                    transform.position,
+                    new UnityEngine.Vector3(transform.position.x + 4,
+                        transform.position.y,
+                        transform.position.z),
                     UnityEngine.Time.deltaTime * 1f);
             else
-                ((UnityEngine.Component)(this)).transform.position = UnityEngine.Vector3.Lerp(
-                    ((UnityEngine.Component)(this)).transform.position,
-                    new UnityEngine.Vector3(((UnityEngine.Component)(this)).transform.position.x + 3,
-                        ((UnityEngine.Component)(this)).transform.position.y,
-                        ((UnityEngine.Component)(this)).transform.position.z),
+                transform.position = UnityEngine.Vector3.Lerp(
+                    transform.position,
+                    new UnityEngine.Vector3(transform.position.x + 3,
+                        transform.position.y,
+                        transform.position.z),
                     UnityEngine.Time.deltaTime * 1f);
     }
     
@@ -49,15 +49,15 @@ public class CameraPan : UnityEngine.MonoBehaviour
     public virtual System.Collections.IEnumerator Shake()
     {
         // A few frames of small random offsets, then back where the camera was.
-        UnityEngine.Vector3 origin = ((UnityEngine.Component)(this)).transform.position;
+        UnityEngine.Vector3 origin = transform.position;
         for (int i = 0; i < 10; i++)
         {
-            ((UnityEngine.Component)(this)).transform.position = origin + new UnityEngine.Vector3(
+            transform.position = origin + new UnityEngine.Vector3(
                 UnityEngine.Random.Range(-0.1f, 0.1f), UnityEngine.Random.Range(-0.1f, 0.1f), 0);
             yield return null;
         }
 
-        ((UnityEngine.Component)(this)).transform.position = origin;
+        transform.position = origin;
     }
     
     public virtual void StartPanning()

@@ -387,7 +387,7 @@ public class Gameplay : MonoBehaviour
 				StartGame();
 			return;
 		}
-		if ((Rigidbody2D)Player.GetComponent(typeof(Rigidbody2D)))
+		if (Player.GetComponent(typeof(Rigidbody2D)))
 		{
 			Rigidbody2D b2d = (Rigidbody2D)Player.GetComponent(typeof(Rigidbody2D));
 			
