@@ -141,9 +141,8 @@ public class Buttons : UnityEngine.MonoBehaviour
         string item = "falloutbird.continue";
         IAP.purchaseConsumableProduct(item, delegate(bool success)
         {
-            bool canContinueEvent = true;
             UnityEngine.Debug.Log("purchase success: " + success);
-            if (success == canContinueEvent)
+            if (success)
             {
                 // A successful purchase sets the count to 10 rather than adding 10. A player who
                 // buys at 0 continues ends with 10.
@@ -183,9 +182,8 @@ public class Buttons : UnityEngine.MonoBehaviour
             GoogleIAB.consumeProduct("falloutbird.removeads");
             IAP.purchaseNonconsumableProduct(productId, delegate(bool success)
             {
-                bool adsEvent = true;
                 UnityEngine.Debug.Log("purchase success: " + success);
-                if (success == adsEvent)
+                if (success)
                 {
                     UnityEngine.PlayerPrefs.SetInt("RemovedAds", 1);
                     AdMobAndroid.destroyBanner();
@@ -307,10 +305,10 @@ public class Buttons : UnityEngine.MonoBehaviour
 
         if (action == "restore")
         {
-            IAP.restoreCompletedTransactions(delegate(string cd)
+            IAP.restoreCompletedTransactions(delegate(string restoredProduct)
             {
-                UnityEngine.Debug.Log("restored purchased product: " + cd);
-                if (cd == "falloutbird.removeads")
+                UnityEngine.Debug.Log("restored purchased product: " + restoredProduct);
+                if (restoredProduct == "falloutbird.removeads")
                 {
                     UnityEngine.PlayerPrefs.SetInt("RemovedAds", 1);
                 }

@@ -395,31 +395,27 @@ public class Gameplay : MonoBehaviour
 			{
 				if (stormType == "rain")
 				{
-					float val = 4;
 					Vector2 vec2 = b2d.velocity;
-					vec2.y = val;
+					vec2.y = 4;
 					b2d.velocity = vec2;
 				}
 				else if (stormType == "snow")
 				{
-					float val = 5;
 					Vector2 vec2 = b2d.velocity;
-					vec2.y = val;
+					vec2.y = 5;
 					b2d.velocity = vec2;
 				}
 				else
 				{
-					float val = 6;
 					Vector2 vec2 = b2d.velocity;
-					vec2.y = val;
+					vec2.y = 6;
 					b2d.velocity = vec2;
 				}
 			}
 			else
 			{
-				float val = 6;
 				Vector2 vec2 = b2d.velocity;
-				vec2.y = val;
+				vec2.y = 6;
 				b2d.velocity = vec2;
 			}
 
