@@ -29,7 +29,6 @@ public class Gameplay : MonoBehaviour
 	public UILabel ScoreText;
 	public int score;
 	public bool hasDied;
-	private GameObject player;
 	public GameObject shieldEffect;
 	public GameObject InsaneMode;
 	
@@ -62,8 +61,6 @@ public class Gameplay : MonoBehaviour
 		}
 		
 		ScoreText = GameObject.Find("ScoreText").GetComponent("UILabel") as UILabel;
-		
-		player = GameObject.Find ("Player");
 		
 		// A score carried over from Rebirth resumes the run at once. A carried score of 0 does not
 		// resume. The key is cleared before StartGame so a later load begins fresh.
@@ -104,7 +101,7 @@ public class Gameplay : MonoBehaviour
 		// The integer Range excludes its upper bound, so heights are -4, -3 or -2.
 		int randomY = Random.Range(-4, -1);
 		// Spawns 13 units ahead of the player on x.
-		Vector3 newPosition = new Vector3(11+player.transform.position.x+2, randomY, 0);
+		Vector3 newPosition = new Vector3(11+Player.transform.position.x+2, randomY, 0);
 		
 		if (PlayerPrefs.GetString("Character", "Pete") == "Pete")
 		{
@@ -127,7 +124,7 @@ public class Gameplay : MonoBehaviour
 		// shield is active or within 7 seconds of the last one.
 		int randomShield = Random.Range(0, 15);
 		
-		Vector3 shieldPosition = new Vector3(5+player.transform.position.x+2, 0, 0);
+		Vector3 shieldPosition = new Vector3(5+Player.transform.position.x+2, 0, 0);
 		
 		if (randomShield == 5 && isInvincible == false && recentInvincibility == false)
 		{
@@ -148,7 +145,7 @@ public class Gameplay : MonoBehaviour
 		float spawnDistance = 15f;
 		
 		Vector3 newPosition;
-		Vector3 pos = player.transform.position;
+		Vector3 pos = Player.transform.position;
 		newPosition = new Vector3(spawnDistance+pos.x+2, randomY, 0);
 		
 		if (PlayerPrefs.GetString("Character", "Pete") == "Pete")
@@ -199,7 +196,7 @@ public class Gameplay : MonoBehaviour
 		GameObject.Find("GetReady").SetActive(false);
 		GameObject.Find ("Main Camera").SendMessage("StartPanning");
 	
-		player.AddComponent(typeof(Rigidbody2D));
+		Player.AddComponent(typeof(Rigidbody2D));
 	
 		hasDied = false;
 		SpawnFirstPipe ();
