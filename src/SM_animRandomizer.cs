@@ -16,10 +16,10 @@ public class SM_animRandomizer : UnityEngine.MonoBehaviour
 
     public virtual void Start()
     {
-        // Integer Range already excludes Length, giving 0 to Length − 1, so Round changes nothing.
-        // animList must hold at least one clip or the lookup throws.
-        var index = UnityEngine.Mathf.Round(UnityEngine.Random.Range(0, animList.Length));
-        actualAnim = animList[(int)(index)];
+        // Integer Range excludes Length, giving 0 to Length − 1. animList must hold at least one
+        // clip or the lookup throws.
+        var index = UnityEngine.Random.Range(0, animList.Length);
+        actualAnim = animList[index];
         animation.Play(actualAnim.name);
         // Float Range includes both ends, 0.7 to 1.5 by default.
         animation[actualAnim.name].speed = UnityEngine.Random.Range(minSpeed, maxSpeed);
